@@ -136,8 +136,9 @@ namespace cs_minerGame_v1
              
             Console.Write("Сколько мин расставить на поле? k = ");                 
             f = new char[n, m];
-            // Convert.ToInt32 throws on text that is not a number, here and at every other prompt.
-            k = Convert.ToInt32(Console.ReadLine());
+            // Convert.ToInt32 throws on text that is not a number for n and m; for k ReadNumber gives -1,
+            // which is refused below.
+            k = ReadNumber();
 
             // An out-of-range k falls back to a quarter of the cells, for example 5 x 5 gives 25 /
             // 4 = 6 mines.
@@ -184,15 +185,31 @@ namespace cs_minerGame_v1
         }
 
 
+        /// <summary>
+        /// Reads a number; text that is not a number gives -1, which is no menu item and no cell,
+        /// so the question is asked again.
+        /// </summary>
+        static int ReadNumber()
+        {
+            try
+            {
+                return Convert.ToInt32(Console.ReadLine());
+            }
+            catch (FormatException)
+            {
+                return -1;
+            }
+        }
+
         static void ReadIndex(char[,] f,out int i,out int j)
         {
             do
             {
                 Console.Write("№ строки = ");
                  // The player types one-based numbers; one is subtracted to get array indices.
-                 i = Convert.ToInt32(Console.ReadLine())-1;
+                 i = ReadNumber()-1;
                 Console.Write("№ столбца = ");
-                 j = Convert.ToInt32(Console.ReadLine())-1;
+                 j = ReadNumber()-1;
                  
             if (!CheckIndex(f, i, j))
                 Console.WriteLine("Ошибка: неверные номера");
@@ -208,7 +225,7 @@ namespace cs_minerGame_v1
          do
             {
                 Console.WriteLine("Выберите что делать?\n \t\t 0 -  закончить игру \n \t\t 1 - Отметить мину\n \t\t 2 - Открыть клетку");
-                ch = Convert.ToInt32(Console.ReadLine());
+                ch = ReadNumber();
 
                 switch (ch)
                 {
@@ -256,8 +273,14 @@ namespace cs_minerGame_v1
                                 if (ww == "Да" || ww == "ДА" || ww == "да")
                                 {
                                     // Removing a flag restores the hidden code under it, 'm' for a
-                                    // mine and '*' otherwise.
+                                    // mine and '*' otherwise; the cell is being opened, so a mine goes off.
                                     f[r, c] = (f[r, c] == '!') ? 'm' : '*';
+                                    if (f[r, c] == 'm')
+                                    {
+                                        Console.WriteLine("Бууу-у-умс");
+                                        f[r, c] = '☺';
+                                        ch = 0;
+                                    }
                                     GamesFieldShow(f);
                                 }
                             }

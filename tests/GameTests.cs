@@ -68,6 +68,7 @@ namespace cs_minerGame_v1.Tests
         [Theory]
         [InlineData("2\n2\n9\n")]
         [InlineData("2\n2\n0\n")]
+        [InlineData("2\n2\nx\n")]
         public void NewGameWithKOutOfRangePlacesAQuarterOfTheCells(string input)
         {
             var args = new object[2];
@@ -82,10 +83,10 @@ namespace cs_minerGame_v1.Tests
         public void FlagMarksMinesAndSafeCellsShowsBothAsFlagsAndAsksAgainForCellsOffTheField()
         {
             var f = Field("m*", "*m");
-            string output = Run("1\n1\n1\n1\n3\n1\n1\n2\n0\n", "StartGame", f, 2);
+            string output = Run("1\n1\n1\n1\n3\n1\nx\n\n1\n2\n0\n", "StartGame", f, 2);
 
             Assert.Equal(new[] { "!e", "*m" }, Rows(f));
-            Assert.Contains("Ошибка: неверные номера", output);
+            Assert.Equal(2, output.Split("Ошибка: неверные номера").Length - 1);
             Assert.EndsWith("! ! \n* * \n\n" + MenuAndEnd(), output);
         }
 
@@ -101,13 +102,14 @@ namespace cs_minerGame_v1.Tests
         }
 
         [Fact]
-        public void OpeningAFlaggedCellTakesTheFlagOffOnlyOnDa()
+        public void OpeningAFlaggedCellTakesTheFlagOffOnlyOnDaAndOpensIt()
         {
             var f = Field("!e*", "***", "**m");
-            string output = Run("2\n1\n1\nНет\n2\n1\n1\nДа\n2\n1\n2\nДа\n0\n", "StartGame", f, 2);
+            string output = Run("2\n1\n1\nНет\n2\n1\n2\nДа\n2\n1\n1\nДа\n0\n", "StartGame", f, 2);
 
-            Assert.Equal(new[] { "m1*", "***", "**m" }, Rows(f));
+            Assert.Equal(new[] { "☺1*", "***", "**m" }, Rows(f));
             Assert.Equal(3, output.Split("Убрать ее?").Length - 1);
+            Assert.EndsWith("Бууу-у-умс\n☺ 1 * \n* * * \n* * * \n\nВсе, конец\n", output);
         }
 
         [Fact]
@@ -121,13 +123,14 @@ namespace cs_minerGame_v1.Tests
         }
 
         [Fact]
-        public void MenuZeroEndsTheGame()
+        public void MenuZeroEndsTheGameAndOtherTextShowsTheMenuAgain()
         {
             var f = Field("m*");
-            string output = Run("0\n", "StartGame", f, 1);
+            string output = Run("abc\n\n0\n", "StartGame", f, 1);
 
             Assert.Equal(new[] { "m*" }, Rows(f));
-            Assert.Equal(MenuAndEnd(), output);
+            Assert.EndsWith(MenuAndEnd(), output);
+            Assert.Equal(3, output.Split("Выберите что делать?").Length - 1);
         }
     }
 }
