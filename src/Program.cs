@@ -186,8 +186,8 @@ namespace cs_minerGame_v1
 
 
         /// <summary>
-        /// Reads a number; text that is not a number gives -1, which is no menu item and no cell,
-        /// so the question is asked again.
+        /// Reads a number; text that is not a number gives -1, which is no menu item, cell or mine
+        /// count, so the caller's own check refuses it.
         /// </summary>
         static int ReadNumber()
         {
