@@ -129,8 +129,8 @@ namespace cs_minerGame_v1.Tests
             string output = Run("abc\n\n0\n", "StartGame", f, 1);
 
             Assert.Equal(new[] { "m*" }, Rows(f));
-            Assert.EndsWith(MenuAndEnd(), output);
-            Assert.Equal(3, output.Split("Выберите что делать?").Length - 1);
+            string menu = MenuAndEnd().Replace("Все, конец\n", "");
+            Assert.Equal(menu + menu + MenuAndEnd(), output);
         }
     }
 }
