@@ -269,8 +269,8 @@ namespace cs_minerGame_v1
                             if (f[r, c] == '!' || f[r, c] == 'e') 
                             {
                                 Console.WriteLine("У тебя же здесь мина отмечена!!!!! Убрать ее?    Да/Нет");
-                                string ww = Console.ReadLine();
-                                if (ww == "Да" || ww == "ДА" || ww == "да")
+                                string answer = Console.ReadLine();
+                                if (answer == "Да" || answer == "ДА" || answer == "да")
                                 {
                                     // Removing a flag restores the hidden code under it, 'm' for a
                                     // mine and '*' otherwise; the cell is being opened, so a mine goes off.
