@@ -221,7 +221,7 @@ namespace cs_minerGame_v1
         static void StartGame(char[,] f, int k)
         {
             int r, c, ch;
-            int kz = 0;
+            int openedCount = 0;
          do
             {
                 Console.WriteLine("Выберите что делать?\n \t\t 0 -  закончить игру \n \t\t 1 - Отметить мину\n \t\t 2 - Открыть клетку");
@@ -289,10 +289,10 @@ namespace cs_minerGame_v1
                             if (f[r, c] == '*')
                             {
                                 
-                                OpenCell(f, r, c,ref kz);
+                                OpenCell(f, r, c,ref openedCount);
                                 // The game is won when every safe cell is open, for example 5 x 5
-                                // with 4 mines needs kz = 21.
-                                if (kz == f.GetLength(0) * f.GetLength(1) - k)
+                                // with 4 mines needs openedCount = 21.
+                                if (openedCount == f.GetLength(0) * f.GetLength(1) - k)
                                 {
                                     Console.WriteLine("WIN!!!!!");
                                     ch = 0;
@@ -315,10 +315,10 @@ namespace cs_minerGame_v1
         }
 
         /// <summary>
-        /// Opens one hidden cell and spreads through zero cells. kz counts opened cells and must
+        /// Opens one hidden cell and spreads through zero cells. openedCount counts opened cells and must
         /// rise exactly once per cell for the win check to hold.
         /// </summary>
-        static void OpenCell(char[,] f,int ii,int jj,ref int kz)
+        static void OpenCell(char[,] f,int ii,int jj,ref int openedCount)
         {
 
             int minCount = 0;
@@ -337,10 +337,10 @@ namespace cs_minerGame_v1
                     for (int i = ii - 1; i < (ii + 2); i++)
                         for (int j = jj - 1; j < (jj + 2); j++)
                             if (CheckIndex(f, i, j)&&(f[i,j]=='*') && !((i==ii)&&(j==jj)))
-                                OpenCell(f, i, j,ref kz);
+                                OpenCell(f, i, j,ref openedCount);
                                  // This runs once per call, after any recursion, so each opened
                                  // cell adds one.
-                                 kz++;
+                                 openedCount++;
            
           }     
         }
